@@ -469,13 +469,20 @@ public class FormulaSolver : MonoBehaviour
         // XPath has no / or % operator, so they become div and mod. The result is a double, so 7/2
         // gives 3.5, which is later shown rounded as "4".
         expression = expression.Replace("/", " div ").Replace("%", " mod ");
-        double res;
+        double res = 0;
 
         String operatorreplace = new Regex(@"([\+\-\*])").Replace(expressionsave, " ${1} ").Replace("/", " div ").Replace("%", " mod ");
 
-        // number() yields NaN instead of throwing on a malformed formula. NaN never equals a
-        // whole-number target, so bad input counts as a wrong answer.
-        res = (double)nav.Evaluate("number(" + expression + ")");
+        // A formula that ends in an operator, such as "7+", makes XPath throw: it gives 0, which no
+        // target is, so bad input counts as a wrong answer.
+        try
+        {
+            res = (double)nav.Evaluate("number(" + expression + ")");
+        }
+        catch
+        {
+            Debug.LogWarning("catch bad expression " + expression);
+        }
 
         return res;
     }

@@ -923,7 +923,7 @@ public class FormulaSolverTMG : MonoBehaviour
 		{
 			gameResult.text = " You Lose";
 
-			camaudio.clip = winclip;
+			camaudio.clip = loseclip;
 			mainListener.mute = !soundToggle.isOn;
 			if (!mainListener.mute)
 			{ 

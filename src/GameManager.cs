@@ -71,10 +71,14 @@ public class GameManager : MonoBehaviour
 			UIprizeswon.text = "Parts Acquired: " + ApplicationModel.prizesWon;
 		}
 
-		// A maze kept in ApplicationModel is reused, and SetupGame is skipped for it.
+		// A maze kept in ApplicationModel is reused: RefreshGame, not SetupGame, puts back its clock.
 		if (ApplicationModel.keepMazeInstance == null)
 		{
 			SetupGame();
+		}
+		else
+		{
+			RefreshGame();
 		}
 		StartCoroutine(BeginGame());
 	}

@@ -328,7 +328,7 @@ public class MainMenuManager : MonoBehaviour {
 
 		// Dropdown index 0 means one operator. For example, 3 stored operators give index 2.
 		NumOperators.value = ops - 1;
-		wasnumops = NumOperators.value;
+		wasnumops = ops;
 
 		// Dropdown index 0 means four numbers. For example, 6 stored numbers give index 2.
 		NumNumbers.value  = PlayerPrefManager2.GetNumNums (playerNum, gamelevel) - 4;
@@ -588,6 +588,7 @@ public class MainMenuManager : MonoBehaviour {
 				if(customizeMode != "Start")	valid = deductPoints (custgamelevel, " Num Operators ");
 				if (valid) {
 					PlayerPrefManager2.SetNumOperators (mnumops, playerNum, custgamelevel);
+					wasnumops = mnumops;
 				}
 
 			}

@@ -1,0 +1,150 @@
+using System.IO;
+using Xunit;
+
+public class GridGameTests
+{
+	static Game Play(string scene, string cells, bool hit, int points = 0)
+	{
+		var game = new Game(scene, points: points);
+		foreach (char cell in cells)
+		{
+			game.Do("key " + cell);
+			game.Enter(hit);
+		}
+		return game;
+	}
+
+	[Fact]
+	public void TicTacToe_three_hits_in_a_row_win_and_the_result_is_saved_then_play_again()
+	{
+		var game = Play("TicTacToe", "RTY", true);
+		Assert.Equal("\"O\"", game["G3 mark"]);
+		Assert.Equal("\" You Win\"", game["gameResult"]);
+		Assert.Equal("\"Wins: 1\"", game["winstext"]);
+		Assert.Equal("\"Points: 1\"", game["points"]);
+		Assert.Equal("\"Best Time: 60\"", game["bestTime"]);
+		Assert.Equal("button usable", game["playagain"]);
+		game.Do("key Space");
+		Assert.Null(game["G3 mark"]);
+		Assert.Equal("\"y\"", game["G3 key"]);
+		Assert.Equal("button usable", game["G3"]);
+		Assert.Null(game["gameResult"]);
+	}
+
+	[Fact]
+	public void TicTacToe_lines_down_and_across_diagonals_and_time_out_decide_the_game()
+	{
+		var game = Play("TicTacToe", "RFV", false);
+		Assert.Equal("\"X\"", game["G7 mark"]);
+		Assert.Equal("\" You Lose\"", game["gameResult"]);
+		Assert.Equal("\"Lost: 1\"", game["losstext"]);
+		game = Play("TicTacToe", "RGN", true);
+		Assert.Equal("\" You Win\"", game["gameResult"]);
+		game = Play("TicTacToe", "RTY", false);
+		Assert.Equal("\" You Lose\"", game["gameResult"]);
+		game = Play("TicTacToe", "RT", true);
+		Assert.Null(game["gameResult"]);
+		game.Do("wait 61");
+		Assert.Equal("\" You Lose\"", game["gameResult"]);
+		Assert.Equal("\"Lost: 1\"", game["losstext"]);
+		game.Do("key Home");
+		Assert.Equal("MainMenu", game.Scene);
+	}
+
+	[Fact]
+	public void TicTacToe_retry_spends_a_point_for_a_new_target()
+	{
+		var game = new Game("TicTacToe", points: 1);
+		game.Do("key G");
+		string target = game["G5 mark"];
+		Assert.Equal("button usable", game["retrybutton"]);
+		game.Do("key LeftShift Period");
+		Assert.Equal("\"Points: 0\"", game["points"]);
+		Assert.NotEqual(target, game["G5 mark"]);
+		game.Do("key LeftShift Period");
+		Assert.Equal("\"Points: 0\"", game["points"]);
+		game.Enter(true);
+		Assert.Equal("\"O\"", game["G5 mark"]);
+	}
+
+	[Fact]
+	public void Pyramid_opens_rows_upwards_and_the_top_cell_wins()
+	{
+		var game = new Game("Pyramid", seed: 4);
+		Assert.Equal("button usable", game["G11"]);
+		Assert.Equal("button locked", game["G10"]);
+		foreach (char cell in "VHMLP")
+		{
+			game.Do("key " + cell);
+			game.Enter(true);
+		}
+		Assert.Equal("\" You Win\"", game["gameResult"]);
+		Assert.Equal("\"Wins: 1\"", game["winstext"]);
+		Assert.Equal("\"Points: 1\"", game["points"]);
+	}
+
+	[Fact]
+	public void Pyramid_misses_keep_a_row_open_until_it_is_full_and_a_hit_opens_the_next()
+	{
+		var game = Play("Pyramid", "NBGT", false, points: 1);
+		Assert.Equal("button usable", game["G15"]);
+		Assert.Equal("button locked", game["G10"]);
+		Assert.Null(game["gameResult"]);
+		game.Do("key V", "key Greater");
+		Assert.Equal("\"Points: 0\"", game["points"]);
+		game.Enter(false);
+		Assert.Equal("\" You Lose\"", game["gameResult"]);
+		game = Play("Pyramid", "N", true);
+		Assert.Equal("button usable", game["G7"]);
+		Assert.Equal("button usable", game["G10"]);
+		Assert.Equal("button locked", game["G6"]);
+		Assert.Equal("button locked", game["G15"]);
+	}
+
+	[Fact]
+	public void MultiGrid_wins_a_line_across_the_three_boards_picking_in_another_board_each_time()
+	{
+		var game = new Game("MultiGrid");
+		game.Do("key Q");
+		game.Enter(true);
+		Assert.Equal("button locked", game["G2"]);
+		Assert.Equal("button usable", game["G10"]);
+		foreach (char cell in "RU")
+		{
+			game.Do("key " + cell);
+			game.Enter(true);
+		}
+		Assert.Equal("\" You Win\"", game["gameResult"]);
+		Assert.Equal("\"Wins: 1\"", game["winstext"]);
+		game.Do("key Space");
+		Assert.Equal("\"Q\"", game["G1 key"]);
+		Assert.Equal("button usable", game["G2"]);
+	}
+
+	[Fact]
+	public void MultiGrid_lost_on_time_out_plays_the_lose_clip()
+	{
+		var game = new Game("MultiGrid");
+		var log = new StringWriter();
+		System.Console.SetError(log);
+		game.Do("wait 121");
+		System.Console.SetError(new StreamWriter(System.Console.OpenStandardError()) { AutoFlush = true });
+		Assert.Equal("\" You Lose\"", game["gameResult"]);
+		Assert.Contains("Playing loseclip", log.ToString());
+		Assert.DoesNotContain("Playing winclip", log.ToString());
+		game.Do("key Home");
+		Assert.Equal("MainMenu", game.Scene);
+	}
+
+	[Fact]
+	public void Each_game_reads_a_formula_by_precedence_and_a_broken_one_as_0()
+	{
+		foreach (System.Func<string, double> evaluate in new System.Func<string, double>[] { FormulaSolverTTT.Evaluate,
+			FormulaSolverTPRY.Evaluate, FormulaSolverTMG.Evaluate, FormulaSolver.Evaluate })
+		{
+			Assert.Equal(16, evaluate("12/3X4".Replace("X", "*")));
+			Assert.Equal(3.5, evaluate("7/2"));
+			Assert.Equal(0, evaluate("7+"));
+		}
+	}
+}
