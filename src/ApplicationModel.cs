@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// What the scenes hand each other. It lives as long as the game runs, and resetGameVars puts
 /// everything but the sound setting and the challenge time back to its starting value.

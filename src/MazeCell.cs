@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// One cell of the maze: where it stands, its room, and the neighbour that a passage joins it to in
 /// each direction (null where a wall stands).

@@ -53,6 +53,16 @@ class Game
 		return screen;
 	}
 
+	// What the scripts log while the lines are played.
+	public string Logged(params string[] lines)
+	{
+		var log = new StringWriter();
+		Console.SetError(log);
+		Do(lines);
+		Console.SetError(new StreamWriter(Console.OpenStandardError()) { AutoFlush = true });
+		return log.ToString();
+	}
+
 	// What the screen shows for that object, or null when it shows nothing.
 	public string this[string name] =>
 		screen.Split('\n').Where(l => l.StartsWith(name + ": ")).Select(l => l.Substring(name.Length + 2)).FirstOrDefault();

@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 public class GridGameTests
@@ -125,13 +124,10 @@ public class GridGameTests
 	public void MultiGrid_lost_on_time_out_plays_the_lose_clip()
 	{
 		var game = new Game("MultiGrid");
-		var log = new StringWriter();
-		System.Console.SetError(log);
-		game.Do("wait 121");
-		System.Console.SetError(new StreamWriter(System.Console.OpenStandardError()) { AutoFlush = true });
+		string log = game.Logged("wait 121");
 		Assert.Equal("\" You Lose\"", game["gameResult"]);
-		Assert.Contains("Playing loseclip", log.ToString());
-		Assert.DoesNotContain("Playing winclip", log.ToString());
+		Assert.Contains("Playing loseclip", log);
+		Assert.DoesNotContain("Playing winclip", log);
 		game.Do("key Home");
 		Assert.Equal("MainMenu", game.Scene);
 	}

@@ -1,5 +1,3 @@
-using System.IO;
-using UnityEngine;
 using Xunit;
 
 public class MazeTests
@@ -36,7 +34,8 @@ public class MazeTests
 			Assert.Null(game["headsButton"]);
 			Assert.Null(game["playagain"]);
 			Assert.Equal("\"Return To Maze\"", game["returnToMazeText"]);
-			(win ? ref won : ref lost) = true;
+			won |= win;
+			lost |= !win;
 			game.Do("click ReturntoMaze");
 			Assert.Equal("MazeGame", game.Scene);
 		}
@@ -125,11 +124,7 @@ public class MazeTests
 		Assert.Equal("button usable", game["takeChallengeBtn"]);
 		Assert.Equal("button locked", game["solveButton"]);
 		Maze maze = Maze.mz;
-		var log = new StringWriter();
-		System.Console.SetError(log);
-		game.Do("key UpArrow", "key RightArrow", "key DownArrow", "key LeftArrow");
-		System.Console.SetError(new StreamWriter(System.Console.OpenStandardError()) { AutoFlush = true });
-		Assert.Contains("Player at", log.ToString());
+		Assert.Contains("Player at", game.Logged("key UpArrow", "key RightArrow", "key DownArrow", "key LeftArrow"));
 		while (ApplicationModel.prizesWon == "")
 		{
 			MazeRoom room = maze.rooms[ApplicationModel.currentRoominMaze];

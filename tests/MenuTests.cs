@@ -21,7 +21,7 @@ public class MenuTests
 		}
 		game.Do("key Colon");
 		Assert.False(ApplicationModel.soundonoff);
-		Assert.True(game.host.script.GetComponent<MainMenuManager>().mcamera.GetComponent<AudioSource>().mute);
+		Assert.True(((MainMenuManager)game.host.script).mcamera.GetComponent<AudioSource>().mute);
 		game.Do("key Colon");
 		Assert.True(ApplicationModel.soundonoff);
 		game.Do("key End");

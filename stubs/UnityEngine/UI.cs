@@ -85,9 +85,10 @@ namespace UnityEngine.EventSystems
 	{
 		public static EventSystem current = new EventSystem();
 
-		public GameObject currentSelectedGameObject { get; private set; }
-
-		public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+		// The selection only gives a control the keyboard's focus; the host reads keys directly.
+		public void SetSelectedGameObject(GameObject selected)
+		{
+		}
 	}
 }
 
