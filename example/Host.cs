@@ -189,29 +189,31 @@ public class Host
 		int kept = SceneManager.objects.Count;
 		scene = sceneName;
 		script = type == null ? null : Build(type);
-		List<MonoBehaviour> woken = SceneManager.objects.Skip(kept).Where(o => o.activeInHierarchy)
-			.SelectMany(o => o.GetComponents<MonoBehaviour>()).ToList();
+		List<MonoBehaviour> woken = Behaviours(SceneManager.objects.Skip(kept));
 		woken.ForEach(b => b.Run("Awake"));
-		foreach (MonoBehaviour behaviour in woken)
-		{
-			behaviour.started = true;
-			behaviour.Run("Start");
-		}
+		Start(woken);
 	}
 
 	void Frame()
 	{
-		List<MonoBehaviour> live = SceneManager.objects.Where(o => o.activeInHierarchy)
-			.SelectMany(o => o.GetComponents<MonoBehaviour>()).Where(b => b.enabled).ToList();
-		foreach (MonoBehaviour behaviour in live.Where(b => !b.started))
-		{
-			behaviour.started = true;
-			behaviour.Run("Start");
-		}
+		List<MonoBehaviour> live = Behaviours(SceneManager.objects).Where(b => b.enabled).ToList();
+		Start(live.Where(b => !b.started));
 		// One that this frame destroyed gets no Update.
 		foreach (MonoBehaviour behaviour in live.Where(b => b != null))
 		{
 			behaviour.Run("Update");
+		}
+	}
+
+	static List<MonoBehaviour> Behaviours(IEnumerable<GameObject> objects) =>
+		objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<MonoBehaviour>()).ToList();
+
+	static void Start(IEnumerable<MonoBehaviour> behaviours)
+	{
+		foreach (MonoBehaviour behaviour in behaviours)
+		{
+			behaviour.started = true;
+			behaviour.Run("Start");
 		}
 	}
 

@@ -78,6 +78,17 @@ class Game
 		Do("key Equals");
 	}
 
+	// Picks each cell by its key and enters a formula that hits, or misses, its target.
+	public Game Pick(string cells, bool hit)
+	{
+		foreach (char cell in cells)
+		{
+			Do("key " + cell);
+			Enter(hit);
+		}
+		return this;
+	}
+
 	public void Type(string formula)
 	{
 		foreach (char c in formula)

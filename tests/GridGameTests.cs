@@ -2,16 +2,7 @@ using Xunit;
 
 public class GridGameTests
 {
-	static Game Play(string scene, string cells, bool hit, int points = 0)
-	{
-		var game = new Game(scene, points: points);
-		foreach (char cell in cells)
-		{
-			game.Do("key " + cell);
-			game.Enter(hit);
-		}
-		return game;
-	}
+	static Game Play(string scene, string cells, bool hit, int points = 0) => new Game(scene, points: points).Pick(cells, hit);
 
 	[Fact]
 	public void TicTacToe_three_hits_in_a_row_win_and_the_result_is_saved_then_play_again()
@@ -72,11 +63,7 @@ public class GridGameTests
 		var game = new Game("Pyramid", seed: 4);
 		Assert.Equal("button usable", game["G11"]);
 		Assert.Equal("button locked", game["G10"]);
-		foreach (char cell in "VHMLP")
-		{
-			game.Do("key " + cell);
-			game.Enter(true);
-		}
+		game.Pick("VHMLP", true);
 		Assert.Equal("\" You Win\"", game["gameResult"]);
 		Assert.Equal("\"Wins: 1\"", game["winstext"]);
 		Assert.Equal("\"Points: 1\"", game["points"]);
@@ -104,15 +91,10 @@ public class GridGameTests
 	public void MultiGrid_wins_a_line_across_the_three_boards_picking_in_another_board_each_time()
 	{
 		var game = new Game("MultiGrid");
-		game.Do("key Q");
-		game.Enter(true);
+		game.Pick("Q", true);
 		Assert.Equal("button locked", game["G2"]);
 		Assert.Equal("button usable", game["G10"]);
-		foreach (char cell in "RU")
-		{
-			game.Do("key " + cell);
-			game.Enter(true);
-		}
+		game.Pick("RU", true);
 		Assert.Equal("\" You Win\"", game["gameResult"]);
 		Assert.Equal("\"Wins: 1\"", game["winstext"]);
 		game.Do("key Space");
