@@ -861,7 +861,7 @@ public class FormulaSolverTMG : MonoBehaviour
 					case 4: answersheet = gridEvaluate(i,13,22);
 						break;
 					case 5: answersheet = gridEvaluate(i,14,23);
-						if (answersheet == -1) answersheet = gridEvaluate(i,13,22);
+						if (answersheet == -1) answersheet = gridEvaluate(i,13,21);
 						break;
 					case 6: answersheet = gridEvaluate(i,16,26);
 						if (answersheet == -1) answersheet = gridEvaluate(i,12,18);

@@ -675,8 +675,8 @@ public class FormulaSolverTPRY : MonoBehaviour {
 				}
 				if (i==1 || i==2) {
 					Debug.LogWarning (" Level 1 check " + i);
-					// A failed cell ends the game only when its whole row is filled (checksquare
-					// returns 1). Otherwise the same row stays open.
+					// A failed cell ends the game only when its whole row is filled with misses
+					// (checksquare returns 1). Otherwise the same row stays open.
 					if (val2 != "O") {
 						bresult = checksquare (1,2);
 						if (bresult != 1) {
@@ -807,15 +807,15 @@ public class FormulaSolverTPRY : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Returns 1 when every cell from start to endset, inclusive, has a mark, or -1 if any is still
-	/// blank.
+	/// Returns 1 when every cell from start to endset, inclusive, is a miss, or -1 if any is still
+	/// blank or a hit.
 	/// </summary>
 	private int checksquare(int start,int endset) {
 		int bresult=1;
 		string strcheck;
 		for (int j=start;j <= endset; j++) { 
 			strcheck = gridbuttons [j].GetComponentInChildren<Text> ().text.ToString ();
-			if (strcheck == " ") {
+			if (strcheck == " " || strcheck == "O") {
 				bresult = -1;
 
 			}

@@ -80,6 +80,9 @@ public class GridGameTests
 		Assert.Equal("\"Points: 0\"", game["points"]);
 		game.Enter(false);
 		Assert.Equal("\" You Lose\"", game["gameResult"]);
+		game = Play("Pyramid", "NBGT", false).Pick("V", true);
+		Assert.Null(game["gameResult"]);
+		Assert.Equal("button usable", game["G7"]);
 		game = Play("Pyramid", "N", true);
 		Assert.Equal("button usable", game["G7"]);
 		Assert.Equal("button usable", game["G10"]);
@@ -100,6 +103,7 @@ public class GridGameTests
 		game.Do("key Space");
 		Assert.Equal("\"Q\"", game["G1 key"]);
 		Assert.Equal("button usable", game["G2"]);
+		Assert.Equal("\" You Win\"", Play("MultiGrid", "XGI", true)["gameResult"]);
 	}
 
 	[Fact]
