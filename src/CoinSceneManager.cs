@@ -91,6 +91,7 @@ public class CoinSceneManager : MonoBehaviour {
 		mainListener = mcamera.GetComponent<AudioSource>() as AudioSource;
 		// The sound setting carries over between scenes through ApplicationModel.soundonoff.
 		soundToggle.isOn = ApplicationModel.soundonoff;
+		canMute = soundToggle.isOn;
 		camaudio.clip = normalclip;
 		mainListener.mute = !soundToggle.isOn;
 		if (!mainListener.mute)
@@ -253,7 +254,7 @@ public class CoinSceneManager : MonoBehaviour {
 	// https://forum.unity.com/threads/toggling-audio-sound-on-off-in-unity-game.621662/
 	public void ToggleSound()
 	{
-		// canMute starts as true on every scene load, whatever the saved sound flag is.
+		// canMute starts from the saved sound flag, so each press flips the sound that is on now.
 		if (canMute == true)
 		{
 			canMute = false;

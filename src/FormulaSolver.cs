@@ -74,6 +74,7 @@ public class FormulaSolver : MonoBehaviour
 
         mainListener = mcamera.GetComponent<AudioSource>();
         soundToggle.isOn = ApplicationModel.soundonoff;
+        canMute = soundToggle.isOn;
         mainListener.mute = !soundToggle.isOn;
 
         camaudio.clip = normalclip;
@@ -307,7 +308,12 @@ public class FormulaSolver : MonoBehaviour
 
     public void outnumber(string outnum)
     {
-
+        // Only a key that the keypad has enabled can be typed, from the screen or the keyboard.
+        GameObject numkey = GameObject.FindGameObjectWithTag(outnum);
+        if (numkey == null || !numkey.GetComponent<Button>().interactable)
+        {
+            return;
+        }
         // "Formula" is the placeholder text, so the first digit replaces it instead of being
         // appended.
         if (Formula.text == "Formula")
@@ -325,8 +331,10 @@ public class FormulaSolver : MonoBehaviour
         int lenstring = Formula.text.Length;
         string laststring;
         int pos=0;
+        // "/" and "*" are the keys tagged "Divide" and "X"; a disabled operator key is not typed.
+        GameObject opkey = GameObject.FindGameObjectWithTag(op == "/" ? "Divide" : op == "*" ? "X" : op);
 
-        if (lenstring > 0)
+        if (lenstring > 0 && opkey != null && opkey.GetComponent<Button>().interactable)
         {
             if (Formula.text != "Formula")
             {
@@ -356,15 +364,15 @@ public class FormulaSolver : MonoBehaviour
         if (Formula.text.Length > 0)
         {
             string checkCanc = Formula.text.Substring(currenttext.Length -1 ,1);
-            // When the last character is the line break added by outop, it goes too, so one delete
-            // removes the operator and its line break together.
+            // outop puts a line break before each operator, so one delete removes the operator
+            // and its line break together.
             if ((checkCanc == "\n") || (checkCanc == "\r"))
             {
                 currenttext = currenttext.Substring(0, currenttext.Length - 1);
             }
 
             cutstring = currenttext.Substring(0, currenttext.Length - 1);
-            Formula.text = cutstring;
+            Formula.text = cutstring.TrimEnd('\n', '\r');
             
         }
         
@@ -631,8 +639,7 @@ public class FormulaSolver : MonoBehaviour
 
     public void ToggleSound()
     {
-        // canMute starts true no matter what the saved sound setting is, so the first toggle
-        // always mutes.
+        // canMute starts from the saved sound setting, so each toggle flips the sound that is on now.
         if (canMute)
         {
             canMute = false;

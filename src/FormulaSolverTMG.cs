@@ -132,6 +132,7 @@ public class FormulaSolverTMG : MonoBehaviour
 		mainListener = mcamera.GetComponent<AudioSource>();
 		// The saved sound setting drives both the toggle and the listener's mute.
 		soundToggle.isOn = ApplicationModel.soundonoff;
+		canMute = soundToggle.isOn;
 		mainListener.mute = !soundToggle.isOn;
 		
 		camaudio.clip = normalclip;
@@ -278,6 +279,9 @@ public class FormulaSolverTMG : MonoBehaviour
             ut[0].text = " ";
             ut[1].text = " ";
             gridbuttons[thebuttonindex].interactable = true;
+            // No operator is pending, so assignAnswertoButton does not score the formula being
+            // replaced.
+            lastop = " ";
             assignAnswertoButton(lastbuttontag);
 
         }
@@ -497,20 +501,21 @@ public class FormulaSolverTMG : MonoBehaviour
 				outop("/");
 			}
 			
-			else if (Input.GetKeyDown(KeyCode.Delete) ||
-			         Input.GetKeyDown(KeyCode.Backspace))
+			else if ((Input.GetKeyDown(KeyCode.Delete) ||
+			         Input.GetKeyDown(KeyCode.Backspace)) && del.interactable)
 			{
 				delone();
 			}
 			else if (Input.GetKeyDown(KeyCode.Equals) ||
 			    Input.GetKeyDown(KeyCode.KeypadEquals))
 			{
-				// Shift+= produces "+", so it is treated as plus and not as evaluate.
+				// Shift+= produces "+", so it is treated as plus and not as evaluate. A plain = scores
+				// the formula while the equals button can be used.
 				if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift))
 				{
 					outop("+");
 				}
-				else
+				else if (equals.interactable)
 				{
 					EvaluateFormula();
 				}
@@ -624,7 +629,7 @@ public class FormulaSolverTMG : MonoBehaviour
 			{
 				assignAnswertoButton("G27");
 			}
-			else if (Input.GetKeyDown(KeyCode.Greater))
+			else if (Input.GetKeyDown(KeyCode.Greater) && retrybutton.activeInHierarchy)
 			{
 				retrybuttonproc();
 			}
@@ -731,8 +736,8 @@ public class FormulaSolverTMG : MonoBehaviour
 		{
 			string lastone = Formula.text.Substring((test1.Length -1),1);
 			
-			// A line break is removed together with the character before it, so deleting an
-			// operator also deletes its newline.
+			// outop puts a line break before each operator, so deleting an operator also deletes
+			// its newline.
 			if ((lastone == "\n") || (lastone == "\r"))
 			{
 				test1 = test1.Substring (0,test1.Length -1);
@@ -740,7 +745,7 @@ public class FormulaSolverTMG : MonoBehaviour
 			
 			answer = test1.Substring (0,test1.Length -1);
 			
-			Formula.text = answer;
+			Formula.text = answer.TrimEnd('\n', '\r');
 			
 		}
 		
@@ -970,6 +975,13 @@ public class FormulaSolverTMG : MonoBehaviour
 			
             del.interactable = false;
             equals.interactable = false;
+			// No cell is left to pick and no line is complete: the game is a draw.
+			if (!System.Array.Exists(gridbuttons, b => b.interactable))
+			{
+				gameResult.text = " Draw";
+				gameResult.enabled = true;
+				EndGame(false);
+			}
         }
 		
 	}
@@ -1080,7 +1092,7 @@ public class FormulaSolverTMG : MonoBehaviour
 				allowedkeys = allowedkeys.Replace(thekeyvalue, string.Empty);
 			}
 			
-			for (int i = 0; i < maxops[UnityEngine.Random.Range(0, maxops.Length)]; i++)
+			for (int i = 0; i < numberOfOps; i++)
 			{
 				// Operators are also drawn without repeats from the four-character list.
 				thekeyvalue = allowedops.Substring(UnityEngine.Random.Range(0, allowedops.Length),1);

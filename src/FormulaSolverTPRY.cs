@@ -133,6 +133,7 @@ public class FormulaSolverTPRY : MonoBehaviour {
 
 		mainListener = mcamera.GetComponent<AudioSource>();
         soundToggle.isOn = ApplicationModel.soundonoff;
+        canMute = soundToggle.isOn;
 		mainListener.mute = !soundToggle.isOn;
 		camaudio.clip = normalclip;
 			if (!mainListener.mute) {
@@ -269,7 +270,9 @@ public class FormulaSolverTPRY : MonoBehaviour {
 			gridbuttontext [0].text =" ";
 			gridbuttontext [1].text =" ";
 			gridbuttons [test].interactable = true;
-
+			// No operator is pending, so assignAnswertoButton does not score the formula being
+			// replaced.
+			lastop = " ";
 			assignAnswertoButton( lastbuttontag);
 		}
 
@@ -278,7 +281,6 @@ public class FormulaSolverTPRY : MonoBehaviour {
 	public void assignAnswertoButton(string buttontag) {
 		int btoget;
 		bool validButton = false;
-		lastbuttontag = buttontag;
 		// "G1" maps to index 0, "G15" to index 14.
 		btoget = int.Parse (buttontag.Substring(1,buttontag.Length-1))-1;
 		int maxAnswer;
@@ -289,6 +291,7 @@ public class FormulaSolverTPRY : MonoBehaviour {
 		}
 		Debug.LogWarning (" " + validButton + " " + btoget);
 		if (validButton) {
+			lastbuttontag = buttontag;
 			// 0 means no cell is pending. Otherwise the previous cell's formula is scored before
 			// the new cell takes over.
 			if (currentbutton == 0) {
@@ -437,15 +440,15 @@ public class FormulaSolverTPRY : MonoBehaviour {
 				outop ("/");
 			}
 
-			else if (Input.GetKeyDown (KeyCode.Delete) || Input.GetKeyDown (KeyCode.Backspace) ) {
+			else if ((Input.GetKeyDown (KeyCode.Delete) || Input.GetKeyDown (KeyCode.Backspace)) && del.interactable) {
 				delone ();
 			}
 			else if (Input.GetKeyDown (KeyCode.Equals) || Input.GetKeyDown (KeyCode.KeypadEquals)) {
-				// Shift+= is read as '+'. A plain '=' scores the formula.
+				// Shift+= is read as '+'. A plain '=' scores the formula while equals can be used.
 				if (Input.GetKey (KeyCode.LeftShift) || Input.GetKey (KeyCode.RightShift) ) {
 					outop ("+");
 				}
-				else {
+				else if (equals.interactable) {
 					EvaluateFormula ();
 				}
 			}
@@ -496,7 +499,7 @@ public class FormulaSolverTPRY : MonoBehaviour {
 			else if (Input.GetKeyDown(KeyCode.V)) {
 				assignAnswertoButton ("G15");		
 			}
-			else if (Input.GetKeyDown(KeyCode.Greater)) {
+			else if (Input.GetKeyDown(KeyCode.Greater) && retrybutton.activeInHierarchy) {
 				retrybuttonproc ();		
 			}
 		}
@@ -578,8 +581,8 @@ public class FormulaSolverTPRY : MonoBehaviour {
 	public void delone() {
 		string strippedtext;
 		string ftext = Formula.text;
-		// When the last character is a line break, it is removed along with the operator before
-		// it, so the operator and its line go in one press.
+		// outop puts a line break before each operator, so the operator and its line go in one
+		// press.
 		if (Formula.text.Length > 0) {
 			string checknewline = Formula.text.Substring (ftext.Length - 1, 1);
 			if (checknewline == "\n" || checknewline == "\r") {
@@ -589,7 +592,7 @@ public class FormulaSolverTPRY : MonoBehaviour {
 		
 
 		strippedtext = ftext.Substring(0,ftext.Length-1);
-		Formula.text = strippedtext;
+		Formula.text = strippedtext.TrimEnd('\n', '\r');
 
 		}
 

@@ -113,6 +113,7 @@ public class FormulaSolverTTT : MonoBehaviour {
         }
         mainListener = mcamera.GetComponent<AudioSource>();
         soundToggle.isOn = ApplicationModel.soundonoff;
+        canMute = soundToggle.isOn;
         mainListener.mute = !soundToggle.isOn;
 
 
@@ -243,6 +244,9 @@ public class FormulaSolverTTT : MonoBehaviour {
             // The cell is cleared and made interactable again first, because assignAnswertoButton
             // ignores cells that are not interactable.
             gridbuttons[buttonid].interactable = true;
+            // No operator is pending, so assignAnswertoButton does not judge the formula being
+            // replaced.
+            lastop = " ";
             assignAnswertoButton(lastbuttontag);
         }
     }
@@ -252,7 +256,6 @@ public class FormulaSolverTTT : MonoBehaviour {
         int maxAnswer;
         bool buttonAn = false;
 
-        lastbuttontag = buttontag;
 		// Only the second character of the tag is read, so grid tags are expected to be "G1" to
 		// "G9". For example, "G5" gives cell 4.
 		buttonid = int.Parse(buttontag.Substring(1, 1)) - 1;
@@ -264,6 +267,7 @@ public class FormulaSolverTTT : MonoBehaviour {
 
         if (buttonAn)
         {
+            lastbuttontag = buttontag;
             if (currentbutton == 0) { currentbutton = buttonid; }
             else
             {
@@ -455,16 +459,17 @@ public class FormulaSolverTTT : MonoBehaviour {
             }
             if (Input.GetKeyDown(KeyCode.Delete) || Input.GetKeyDown(KeyCode.Backspace))
             {
-                delone();
+                if (del.interactable)
+                    delone();
                 return;
             }
             // Shift+"=" is handled as "+", matching the symbol on a US keyboard's "=" key. Without
-            // Shift the key evaluates the formula.
+            // Shift the key evaluates the formula while the equals button can be used.
             if (Input.GetKeyDown(KeyCode.KeypadEquals) || Input.GetKeyDown(KeyCode.Equals))
             {
                 if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift))
                     outop("+");
-                else
+                else if (equals.interactable)
                     EvaluateFormula();
                 return;
             }
@@ -517,7 +522,7 @@ public class FormulaSolverTTT : MonoBehaviour {
             }
             if (Input.GetKeyDown(KeyCode.Period))
             {
-                if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift))
+                if ((Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift)) && retrybutton.activeInHierarchy)
                 {
                     retrybuttonproc();
                 }
@@ -611,15 +616,15 @@ public class FormulaSolverTTT : MonoBehaviour {
 		string testout = Formula.text;
 		if (Formula.text.Length > 0)
 		{
-			// If the last character is a line break, the break and the operator before it are
-			// deleted together.
+			// outop puts a line break before each operator, so deleting an operator also deletes
+			// the break before it.
 			string testthis = Formula.text.Substring(testout.Length - 1, 1);
 			if (testthis == "\n" || testthis == "\r")
 			{
 				testout = testout.Substring(0, testout.Length - 1);
 			}
 			outText = testout.Substring(0, testout.Length - 1);
-			Formula.text = outText;
+			Formula.text = outText.TrimEnd('\n', '\r');
 		}
 	}
 
@@ -785,6 +790,13 @@ public class FormulaSolverTTT : MonoBehaviour {
                 }
                 del.interactable = false;
                 equals.interactable = false;
+                // Every cell is marked and no line is complete: the game is a draw.
+                if (!System.Array.Exists(gridbuttons, b => b.interactable))
+                {
+                    gameResult.text = " Draw";
+                    gameResult.enabled = true;
+                    EndGame(false);
+                }
             }
         }
     }

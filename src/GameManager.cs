@@ -51,6 +51,7 @@ public class GameManager : MonoBehaviour
 		
 		mainListener = mcamera.GetComponent<AudioSource>() as AudioSource;
 		soundToggle.isOn = ApplicationModel.soundonoff;
+		canMute = soundToggle.isOn;
 		mainListener.mute = !soundToggle.isOn;
 		takeChallengeBtn.interactable = false;
 		ApplicationModel.inroom = false;

@@ -173,7 +173,7 @@ public class MainMenuManager : MonoBehaviour {
         {
 			ToggleSound();
 		}
-		else if (Input.GetKeyDown(KeyCode.Greater))
+		else if (Input.GetKeyDown(KeyCode.Greater) && _Playerinfo.activeInHierarchy)
 		{
 			saveplayerinfo ();
 		}
@@ -334,7 +334,7 @@ public class MainMenuManager : MonoBehaviour {
 		NumNumbers.value  = PlayerPrefManager2.GetNumNums (playerNum, gamelevel) - 4;
 		Debug.LogWarning ("Points " + pointsAvailable.ToString ());
 
-		wasnumnumbers = NumNumbers.value;
+		wasnumnumbers = NumNumbers.value + 4;
 		Debug.LogWarning ("Get Numbers " + wasnumnumbers.ToString());
 
 		float gametime = PlayerPrefManager2.GetGameTime (playerNum, gamelevel);
@@ -543,7 +543,8 @@ public class MainMenuManager : MonoBehaviour {
 	}
 	/// <summary>
 	/// Charges one point only when the stored value differs from the baseline taken when the panel
-	/// opened. The baseline moves only after a successful deduction.
+	/// opened. The baseline moves only after a successful deduction; without one the stored value
+	/// goes back to the baseline.
 	/// </summary>
 	public void checklevelMaxAnswer(int glevel){
 
@@ -555,6 +556,8 @@ public class MainMenuManager : MonoBehaviour {
 				Debug.LogWarning ("SetMaxAnswer 3");
 				PlayerPrefManager2.SetMaxAnswer((int)(MaxAnswer.value),playerNum,  glevel);
 				wasMaxAnswer = value1;
+			} else {
+				PlayerPrefManager2.SetMaxAnswer((int)wasMaxAnswer, playerNum, glevel);
 			}
 		}
 		outMaxAnswer.text = "Max \n Answer " + wasMaxAnswer.ToString();
@@ -569,6 +572,8 @@ public class MainMenuManager : MonoBehaviour {
 			if (valid) {
 				PlayerPrefManager2.SetGameTime (GameTime.value, playerNum, glevel);
 				wasgameTime = value1;
+			} else {
+				PlayerPrefManager2.SetGameTime (wasgameTime, playerNum, glevel);
 			}
 		}
 		outGameTime.text = " Time: \n  (seconds) " + wasgameTime.ToString();
@@ -608,6 +613,7 @@ public class MainMenuManager : MonoBehaviour {
 				if(customizeMode != "Start")	valid = deductPoints (custgamelevel, " Num  ");
 				if (valid) {
 					PlayerPrefManager2.SetNumNums (nunums, playerNum, custgamelevel);
+					wasnumnumbers = nunums;
 				}
 
 			}

@@ -69,12 +69,12 @@ class Game
 
 	public int Target => int.Parse(this["Answer"].Trim('"').Split(' ').Last());
 
-	// Types a formula made of the usable keys that hits the target, or misses it, then =.
-	public void Enter(bool hit)
+	// Types a formula made of the usable keys that hits the target, or misses it, and more, then =.
+	public void Enter(bool hit, string more = "")
 	{
 		string formula = Find(Target, Usable("0123456789"), Usable("+-X") + (this["Key Divide"] == "button usable" ? "/" : ""), hit);
 		Assert.True(formula != null, "No formula found on\n" + screen);
-		Type(formula);
+		Type(formula + more);
 		Do("key Equals");
 	}
 
@@ -97,7 +97,7 @@ class Game
 		}
 	}
 
-	string Usable(string keys) => string.Concat(keys.Where(k => this["Key " + k] == "button usable"));
+	public string Usable(string keys) => string.Concat(keys.Where(k => this["Key " + k] == "button usable"));
 
 	// Two numbers of up to three digits, else a number of up to three and two of up to two.
 	static string Find(int target, string digits, string ops, bool hit)

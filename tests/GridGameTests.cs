@@ -42,15 +42,33 @@ public class GridGameTests
 	}
 
 	[Fact]
+	public void TicTacToe_a_judged_cell_stays_judged_and_a_full_board_without_a_line_is_a_draw()
+	{
+		var game = new Game("TicTacToe");
+		game.Do("key Equals");
+		Assert.Null(game["G1 mark"]);
+		game.Do("key Y");
+		game.Enter(true, game.Usable("+-X").Substring(0, 1) + game.Usable("23456789").Substring(0, 1));
+		Assert.Equal("\"X\"", game["G3 mark"]);
+		game.Do("key Backspace", "key Equals");
+		Assert.Equal("\"X\"", game["G3 mark"]);
+		game.Pick("RFBN", false).Pick("TGHV", true);
+		Assert.Equal("\" Draw\"", game["gameResult"]);
+		Assert.Equal("\"Lost: 0\"", game["losstext"]);
+		Assert.Equal("button usable", game["playagain"]);
+	}
+
+	[Fact]
 	public void TicTacToe_retry_spends_a_point_for_a_new_target()
 	{
 		var game = new Game("TicTacToe", points: 1);
-		game.Do("key G");
+		game.Do("key G", "key R");
 		string target = game["G5 mark"];
 		Assert.Equal("button usable", game["retrybutton"]);
 		game.Do("key LeftShift Period");
 		Assert.Equal("\"Points: 0\"", game["points"]);
 		Assert.NotEqual(target, game["G5 mark"]);
+		Assert.Null(game["G1 mark"]);
 		game.Do("key LeftShift Period");
 		Assert.Equal("\"Points: 0\"", game["points"]);
 		game.Enter(true);
@@ -61,6 +79,8 @@ public class GridGameTests
 	public void Pyramid_opens_rows_upwards_and_the_top_cell_wins()
 	{
 		var game = new Game("Pyramid", seed: 4);
+		game.Do("key Equals");
+		Assert.Null(game["gameResult"]);
 		Assert.Equal("button usable", game["G11"]);
 		Assert.Equal("button locked", game["G10"]);
 		game.Pick("VHMLP", true);
@@ -104,6 +124,35 @@ public class GridGameTests
 		Assert.Equal("\"Q\"", game["G1 key"]);
 		Assert.Equal("button usable", game["G2"]);
 		Assert.Equal("\" You Win\"", Play("MultiGrid", "XGI", true)["gameResult"]);
+	}
+
+	[Fact]
+	public void Each_grid_games_retry_key_needs_the_retry_button_and_judges_no_half_typed_formula()
+	{
+		foreach (var (scene, retry, misses, cell) in new[] { ("TicTacToe", "LeftShift Period", "RT", "Y"),
+			("Pyramid", "Greater", "NBGT", "V"), ("MultiGrid", "Greater", "QR", "U") })
+		{
+			var game = new Game(scene, points: 1);
+			game.Do("key " + retry);
+			Assert.Equal("\"Points: 1\"", game["points"]);
+			game.Pick(misses, false).Do("key " + cell);
+			game.Type(game.Usable("123456789").Substring(0, 1) + game.Usable("+-X").Substring(0, 1));
+			game.Do("key " + retry);
+			Assert.Equal("\"Points: 0\"", game["points"]);
+			Assert.Null(game["gameResult"]);
+			Assert.Equal("\"Lost: 0\"", game["losstext"]);
+		}
+	}
+
+	[Fact]
+	public void MultiGrid_equals_judges_only_an_open_cell_and_no_cell_left_to_pick_and_no_line_is_a_draw()
+	{
+		var game = new Game("MultiGrid");
+		game.Do("key Equals");
+		Assert.Null(game["G1 mark"]);
+		game.Pick("QRAFZVWTSGXBEYDHCN", false).Pick("U", true);
+		Assert.Equal("\" Draw\"", game["gameResult"]);
+		Assert.Equal("button locked", game["G20"]);
 	}
 
 	[Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 public class MazeTests
@@ -44,7 +45,10 @@ public class MazeTests
 	[Fact]
 	public void CoinScene_outside_the_maze_wins_no_prize_plays_again_and_goes_back_to_the_menu()
 	{
-		var game = Toss(new Game("CoinScene"));
+		var game = new Game("CoinScene", before: () => ApplicationModel.soundonoff = false);
+		game.Do("click ToggleSound");
+		Assert.True(ApplicationModel.soundonoff);
+		Toss(game);
 		Assert.Null(game["outPrize"]);
 		Assert.Equal("", ApplicationModel.prizesWon);
 		Assert.Equal("\"Main Menu\"", game["returnToMazeText"]);
@@ -65,12 +69,14 @@ public class MazeTests
 		game.Enter(true);
 		Assert.Equal("\" You Win\"", game["gameResult"]);
 		Assert.Equal("button usable", game["playagain"]);
-		game.Do("click playFSagain");
+		game.Do("click playFSagain", "key Alpha" + "0123456789".First(k => game["Key " + k] == "button locked"));
 		Assert.Null(game["gameResult"]);
-		game.Type("7+");
+		Assert.Equal("\"Formula\"", game["Formula"]);
+		string broken = game.Usable("0123456789").Substring(0, 1) + game.Usable("+-X").Substring(0, 1);
+		game.Type(broken);
 		game.Do("key Equals");
 		Assert.Equal("\" No. Keep Trying\"", game["gameResult"]);
-		game.Type("7+");
+		game.Type(broken);
 		game.Do("wait 61");
 		Assert.Equal("\" You Lose \"", game["gameResult"]);
 		Assert.Equal("button usable", game["finalGameOver"]);

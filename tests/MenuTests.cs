@@ -91,17 +91,29 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Any_operator_count_other_than_the_stored_one_is_saved_for_a_point()
+	public void Any_operator_or_number_count_other_than_the_stored_one_is_saved_for_a_point()
 	{
-		var game = new Game("MainMenu", points: 3);
+		var game = new Game("MainMenu", points: 4);
 		game.Do("key Alpha4", "key Alpha1", "set NumOperators 0", "click setNumops 0");
 		Assert.Equal(1, PlayerPrefManager2.GetNumOperators(1, 1));
 		game.Do("set NumOperators 1", "click setNumops 1", "click savecustomizeinfo", "key Alpha4", "key Alpha1");
-		Assert.Equal("dropdown 1 locked", game["NumOperators"]);
-		Assert.Equal("\"Points: 1\"", game["PointsRemaining"]);
-		game.Do("key End", "key Alpha4", "key Alpha1", "set NumNumbers 2", "click setNumNumbers 2", "click savecustomizeinfo");
-		Assert.Equal(6, PlayerPrefManager2.GetNumNums(1, 1));
+		Assert.Equal("dropdown 1 usable", game["NumOperators"]);
+		Assert.Equal("\"Points: 2\"", game["PointsRemaining"]);
+		game.Do("key End", "key Alpha4", "key Alpha1", "set NumNumbers 0", "click setNumNumbers 0",
+			"set NumNumbers 2", "click setNumNumbers 2", "set NumNumbers 0", "click setNumNumbers 0", "click savecustomizeinfo");
+		Assert.Equal(4, PlayerPrefManager2.GetNumNums(1, 1));
 		Assert.Equal(0, PlayerPrefManager2.GetCoinsCollected(1, 1));
+	}
+
+	[Fact]
+	public void A_time_or_max_answer_change_with_no_point_left_is_not_kept()
+	{
+		var game = new Game("MainMenu", points: 3);
+		game.Do("key Alpha4", "key Alpha1", "set NumOperators 0", "click setNumops 0", "set NumOperators 1", "click setNumops 1",
+			"set NumOperators 2", "click setNumops 2", "set GameTime 45", "click setLevelGameTime", "set MaxAnswer 20",
+			"click setLevelMaxAnswer", "click savecustomizeinfo");
+		Assert.Equal(60, PlayerPrefManager2.GetGameTime(1, 1));
+		Assert.Equal(255, PlayerPrefManager2.GetMaxAnswer(1, 1));
 	}
 
 	[Fact]
