@@ -35,7 +35,7 @@ public static class GameHistoryManager {
 	public static void setGameHistoryTimecompleted(int playernum, int level, int game)
 	{
 		
-		string playernumstring = "GameTimecompleted" + playernum.ToString() + level.ToString() + game.ToString();
+		string playernumstring = "GameTimecompleted" + playernum.ToString() + " " + level.ToString() + " " + game.ToString();
 		System.DateTime completeTime;  
         completeTime = System.DateTime.Now;
 		// ToBinary keeps the DateTime kind, so FromBinary in the getter restores the same value.
@@ -46,7 +46,7 @@ public static class GameHistoryManager {
 	public static string GetGameHistoryTimecompleted(int playernum, int level, int game)
 	{
 		
-		string playernumstring = "GameTimecompleted" + playernum.ToString() + level.ToString() + game.ToString();
+		string playernumstring = "GameTimecompleted" + playernum.ToString() + " " + level.ToString() + " " + game.ToString();
 		System.DateTime completeTime;
         completeTime = System.DateTime.Now;
 		// When nothing is stored, the current time is reported.
@@ -63,13 +63,13 @@ public static class GameHistoryManager {
 	// The possible game play results win, loss, quit
 	public static void setGameHistoryResult(string result,int playernum, int level, int game)
 	{
-		string gameresultstring = "GameHistoryResult" + playernum.ToString() + level.ToString() + game.ToString();
+		string gameresultstring = "GameHistoryResult" + playernum.ToString() + " " + level.ToString() + " " + game.ToString();
 		PlayerPrefs.SetString(gameresultstring , result);
 	}
 
 	public static string GetGameHistoryResult(int playernum, int level, int game)
 	{
-		string gameresultstring = "GameHistoryResult" + playernum.ToString() + level.ToString() + game.ToString();
+		string gameresultstring = "GameHistoryResult" + playernum.ToString() + " " + level.ToString() + " " + game.ToString();
 		string result = "No Result";
 		if ( PlayerPrefs.HasKey(gameresultstring) )
 		{
@@ -81,13 +81,13 @@ public static class GameHistoryManager {
 	// elapsed time in seconds
 	public static void setGameHistoryElapsedTime(int elapsedTime, int playernum, int level, int game)
 	{
-		string gameresultstring = "GameHistoryElapsedTime" + playernum.ToString() + level.ToString() + game.ToString();
+		string gameresultstring = "GameHistoryElapsedTime" + playernum.ToString() + " " + level.ToString() + " " + game.ToString();
 		PlayerPrefs.SetInt(gameresultstring , elapsedTime);
 	}
 
 	public static int GetGameHistoryElapsedTime(int playernum, int level, int game)
 	{
-		string gameresultstring = "GameHistoryElapsedTime" + playernum.ToString() + level.ToString() + game.ToString();
+		string gameresultstring = "GameHistoryElapsedTime" + playernum.ToString() + " " + level.ToString() + " " + game.ToString();
 		// 9999 is returned when no elapsed time was saved.
 		int elapsedTime = 9999;
 		if ( PlayerPrefs.HasKey(gameresultstring) )
@@ -99,7 +99,7 @@ public static class GameHistoryManager {
 
 	public static void setGameCounter(int playernum, int level)
 	{
-		string counterstring = "GameHistoryCounter" + playernum.ToString() + level.ToString();
+		string counterstring = "GameHistoryCounter" + playernum.ToString() + " " + level.ToString();
 		// This reads, increments and writes back. A missing counter counts as 0, so the first call
 		// stores 1.
 		int counter = GetGamecounter(playernum,level);
@@ -109,7 +109,7 @@ public static class GameHistoryManager {
 	public static int GetGamecounter(int playernum, int level)
 	{
 		int counter = 0;
-		string counterstring = "GameHistoryCounter" + playernum.ToString() + level.ToString();
+		string counterstring = "GameHistoryCounter" + playernum.ToString() + " " + level.ToString();
 		if ( PlayerPrefs.HasKey(counterstring) )
 		{
 			counter = PlayerPrefs.GetInt(counterstring);

@@ -27,6 +27,12 @@ public class HistoryTests
 		Assert.Equal(2, GameHistoryManager.GetGamecounter(7, 3));
 		Assert.Equal(0, GameHistoryManager.GetGamecounter(7, 1));
 
+		// Player 1 at level 11 and player 11 at level 1 keep their own records.
+		GameHistoryManager.setGameHistoryResult("loss", 11, 1, 1);
+		Assert.Equal("No Result", GameHistoryManager.GetGameHistoryResult(1, 11, 1));
+		GameHistoryManager.setGameCounter(11, 1);
+		Assert.Equal(0, GameHistoryManager.GetGamecounter(1, 11));
+
 		DateTime before = DateTime.Now.AddSeconds(-1);
 		GameHistoryManager.setGameHistoryTimecompleted(7, 1, 1);
 		DateTime stored = DateTime.Parse(GameHistoryManager.GetGameHistoryTimecompleted(7, 1, 1));
