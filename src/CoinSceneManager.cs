@@ -88,7 +88,7 @@ public class CoinSceneManager : MonoBehaviour {
 		gameStats.text = "0 of " + needToWin.ToString();
 
 		//play music if toggle says so
-		mainListener = mcamera.GetComponent<AudioSource>() as AudioSource;
+		mainListener = mcamera.GetComponent<AudioSource>();
 		// The sound setting carries over between scenes through ApplicationModel.soundonoff.
 		soundToggle.isOn = ApplicationModel.soundonoff;
 		canMute = soundToggle.isOn;

@@ -508,7 +508,7 @@ public class FormulaSolver : MonoBehaviour
             keystouse = string.Empty;
             cko = defaultoplist;
             cks = defaultKeysList;
-            float randindex;
+            int randindex;
             string pickchar;
             for (int col = 0; col < numberstoshow; col++)
             {
@@ -522,7 +522,7 @@ public class FormulaSolver : MonoBehaviour
             randindex = Mathf.RoundToInt(UnityEngine.Random.Range(0, operatorstoshow.Length));
             // The operator count is drawn again here and may differ from the value chosen in
             // Start.
-            opstoshow = int.Parse(operatorstoshow.Substring((int)randindex, 1));
+            opstoshow = int.Parse(operatorstoshow.Substring(randindex, 1));
             for (int randcol = 0; randcol < opstoshow; randcol++)
             {
                 pickchar = cko.Substring(UnityEngine.Random.Range(0, cko.Length), 1);

@@ -838,7 +838,7 @@ public class FormulaSolverTMG : MonoBehaviour
 		
 		for (int i = 0; i < 9; i++)
 		{
-			testthis = gridbuttons[i].GetComponentInChildren<Text>().text.ToString();
+			testthis = gridbuttons[i].GetComponentInChildren<Text>().text;
 			if (testthis != " ")
 			{
 				if (answersheet == -1)
@@ -945,7 +945,7 @@ public class FormulaSolverTMG : MonoBehaviour
 		{
 			for  (int i = 0; i < gridbuttons.Length; i++)
 			{
-				if (gridbuttons[i].GetComponentInChildren<Text>().text.ToString() == " ")
+				if (gridbuttons[i].GetComponentInChildren<Text>().text == " ")
 				{
 					gridbuttons[i].interactable = true;
 					gridbuttons[i].image.sprite = blank;
@@ -997,13 +997,13 @@ public class FormulaSolverTMG : MonoBehaviour
 		string testfinal;
 		int toreturn=-1;
 		
-		currenttest = gridbuttons[currentGrid].GetComponentInChildren<Text>().text.ToString();
-		testnext = gridbuttons[checknextone].GetComponentInChildren<Text>().text.ToString();
+		currenttest = gridbuttons[currentGrid].GetComponentInChildren<Text>().text;
+		testnext = gridbuttons[checknextone].GetComponentInChildren<Text>().text;
 		Debug.LogWarning (" Current Grid " + currentGrid + "  next one " + checknextone + " final one " + checkfinalone);
 		
 		if (testnext == currenttest)
 		{
-			testfinal = gridbuttons[checkfinalone].GetComponentInChildren<Text>().text.ToString();
+			testfinal = gridbuttons[checkfinalone].GetComponentInChildren<Text>().text;
 			if (testfinal == testnext)
 			{
 				if (testfinal == "X")

@@ -662,7 +662,7 @@ public class FormulaSolverTPRY : MonoBehaviour {
 		lastlevel = 4;
 		retrybutton.SetActive (false); // retry disable available unit points won
 		for (int i = 0; i < gridbuttons.Length; i++) { 
-			val2 = gridbuttons[i].GetComponentInChildren<Text>().text.ToString ();
+			val2 = gridbuttons[i].GetComponentInChildren<Text>().text;
 			// Only the first filled cell that sets a result counts. Scanning runs top row first,
 			// so the highest decided row wins.
 			if (val2 != " " && bresult == -1 && bresult == -1) {
@@ -817,7 +817,7 @@ public class FormulaSolverTPRY : MonoBehaviour {
 		int bresult=1;
 		string strcheck;
 		for (int j=start;j <= endset; j++) { 
-			strcheck = gridbuttons [j].GetComponentInChildren<Text> ().text.ToString ();
+			strcheck = gridbuttons [j].GetComponentInChildren<Text> ().text;
 			if (strcheck == " " || strcheck == "O") {
 				bresult = -1;
 

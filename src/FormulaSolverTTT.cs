@@ -653,7 +653,7 @@ public class FormulaSolverTTT : MonoBehaviour {
 	        // example, "7+5-" is judged as "7+5".
 	        if (answer.EndsWith("*") || answer.EndsWith("+") || answer.EndsWith("-") || answer.EndsWith("/"))
 	            answer = answer.Substring(0, answer.Length - 1);
-	        double myanswer = Evaluate(answer.ToString());
+	        double myanswer = Evaluate(answer);
         
 	        enteredAnswer.text = yourAnswerText + myanswer.ToString("0");
             double tempinmazeanswer = inmazeAnswer;
@@ -665,7 +665,7 @@ public class FormulaSolverTTT : MonoBehaviour {
 	            // 4.
 	            if (myanswer.ToString("0") == tempinmazeanswer.ToString("0"))
 	            {
-                    gridbuttons[currentbutton].GetComponentInChildren<Text>().text = "O".ToString();
+                    gridbuttons[currentbutton].GetComponentInChildren<Text>().text = "O";
                     gridbuttons[currentbutton].image.sprite = osymbol[symbolindex];
                     GridEvaluate();
 	            }
@@ -698,7 +698,7 @@ public class FormulaSolverTTT : MonoBehaviour {
         string buttext;
         for (int i=0; i<9; i++)
         {
-            buttext = gridbuttons[i].GetComponentInChildren<Text>().text.ToString();
+            buttext = gridbuttons[i].GetComponentInChildren<Text>().text;
             if (buttext != " " && result == -1)
             {
                 if (result == -1)
@@ -779,7 +779,7 @@ public class FormulaSolverTTT : MonoBehaviour {
             else {
                 for (int i = 0; i < gridbuttons.Length; i++)
                 {
-                    if (gridbuttons[i].GetComponentInChildren<Text>().text.ToString() == " ")
+                    if (gridbuttons[i].GetComponentInChildren<Text>().text == " ")
                     {
                         gridbuttons[i].interactable = true;
                     }
@@ -811,11 +811,11 @@ public class FormulaSolverTTT : MonoBehaviour {
         string next;
         string last;
         int result = -1;
-        current = gridbuttons[currentGrid].GetComponentInChildren<Text>().text.ToString();
-        next = gridbuttons[currentGrid + 3].GetComponentInChildren<Text>().text.ToString();
+        current = gridbuttons[currentGrid].GetComponentInChildren<Text>().text;
+        next = gridbuttons[currentGrid + 3].GetComponentInChildren<Text>().text;
         if (next == current)
         {
-            last = gridbuttons[currentGrid + 6].GetComponentInChildren<Text>().text.ToString();
+            last = gridbuttons[currentGrid + 6].GetComponentInChildren<Text>().text;
             if (last == next)
             {
                 if (last == "X")
@@ -850,13 +850,13 @@ public class FormulaSolverTTT : MonoBehaviour {
         string current1 = " ";
         string current2 = " ";
         string current3 = " ";
-        current1 = gridbuttons[currentGrid].GetComponentInChildren<Text>().text.ToString();
-        current2 = gridbuttons[4].GetComponentInChildren<Text>().text.ToString();
+        current1 = gridbuttons[currentGrid].GetComponentInChildren<Text>().text;
+        current2 = gridbuttons[4].GetComponentInChildren<Text>().text;
         if (currentGrid == 0)
         {
-            current3 = gridbuttons[8].GetComponentInChildren<Text>().text.ToString();
+            current3 = gridbuttons[8].GetComponentInChildren<Text>().text;
         } else if (currentGrid == 2)
-            current3 = gridbuttons[6].GetComponentInChildren<Text>().text.ToString();
+            current3 = gridbuttons[6].GetComponentInChildren<Text>().text;
         if (current1 != " ")
         {
             if (current1 == current2 && current1 == current3)
@@ -888,12 +888,12 @@ public class FormulaSolverTTT : MonoBehaviour {
         string next;
         string last;
         int result = -1;
-        current = gridbuttons[currentGrid].GetComponentInChildren<Text>().text.ToString();
-        next = gridbuttons[currentGrid + 1].GetComponentInChildren<Text>().text.ToString();
+        current = gridbuttons[currentGrid].GetComponentInChildren<Text>().text;
+        next = gridbuttons[currentGrid + 1].GetComponentInChildren<Text>().text;
         // The blank check makes an empty row return -1 rather than a result.
         if (next == current && current != " ")
         {
-            last = gridbuttons[currentGrid + 2].GetComponentInChildren<Text>().text.ToString();
+            last = gridbuttons[currentGrid + 2].GetComponentInChildren<Text>().text;
             if (last == next)
             {
                 if (last == "X")

@@ -49,7 +49,7 @@ public class GameManager : MonoBehaviour
 	void Start () 
 	{
 		
-		mainListener = mcamera.GetComponent<AudioSource>() as AudioSource;
+		mainListener = mcamera.GetComponent<AudioSource>();
 		soundToggle.isOn = ApplicationModel.soundonoff;
 		canMute = soundToggle.isOn;
 		mainListener.mute = !soundToggle.isOn;
@@ -111,7 +111,7 @@ public class GameManager : MonoBehaviour
 		if (ApplicationModel.keepMazeInstance == null)
 		{
 
-			mazeInstance = Instantiate(mazePrefab) as Maze;
+			mazeInstance = Instantiate(mazePrefab);
 			
 			// Generation must complete before the maze is cached and the player is placed on a
 			// cell.
@@ -122,7 +122,7 @@ public class GameManager : MonoBehaviour
 		{
 			mazeInstance = ApplicationModel.keepMazeInstance;
 		}
-		playerInstance = Instantiate(playerPrefab) as Player;
+		playerInstance = Instantiate(playerPrefab);
 		
 		playerInstance.SetLocation(mazeInstance.GetCell(mazeInstance.RandomCoordinates));
 
