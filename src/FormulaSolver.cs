@@ -413,52 +413,48 @@ public class FormulaSolver : MonoBehaviour
         enteredAnswer.text = yourAnswerText + result.ToString("0");
         double answerToCheck = inmazeAnswer;
         Debug.LogWarning("inmazeanswer " + answerToCheck);
-        bool checkanswer = true;
-        if (checkanswer == true)
-        {
 
-            // Both sides are compared as strings rounded to whole numbers, so 12.4 counts as a
-            // match for a target of 12.
-            if (result.ToString("0") == answerToCheck.ToString("0"))
+        // Both sides are compared as strings rounded to whole numbers, so 12.4 counts as a
+        // match for a target of 12.
+        if (result.ToString("0") == answerToCheck.ToString("0"))
+        {
+            gameResult.text = " You Win";
+            if (ApplicationModel.inchallenge)
             {
-                gameResult.text = " You Win";
-                if (ApplicationModel.inchallenge)
-                {
-                    gameResult.text = "Challenge Won";
-                    // The prize is appended to the prize string, and Start later reads that string
-                    // as the key set for the keypad.
-                    ApplicationModel.prizesWon = ApplicationModel.prizesWon + prizeToWin;
-                }
+                gameResult.text = "Challenge Won";
+                // The prize is appended to the prize string, and Start later reads that string
+                // as the key set for the keypad.
+                ApplicationModel.prizesWon = ApplicationModel.prizesWon + prizeToWin;
+            }
                
 
-                camaudio.clip = winclip;
-                mainListener.mute = !soundToggle.isOn;
-                if (!mainListener.mute)
-                {
-                    camaudio.Play();
-                }
+            camaudio.clip = winclip;
+            mainListener.mute = !soundToggle.isOn;
+            if (!mainListener.mute)
+            {
+                camaudio.Play();
+            }
 
-                gameResult.enabled = true;
-                EndGame(true);
-            }
-            else if (currentTime < 0)
+            gameResult.enabled = true;
+            EndGame(true);
+        }
+        else if (currentTime < 0)
+        {
+            gameResult.text = " You Lose ";
+            gameResult.enabled = true;
+            camaudio.clip = loseclip;
+            mainListener.mute = !soundToggle.isOn;
+            if (!mainListener.mute)
             {
-                gameResult.text = " You Lose ";
-                gameResult.enabled = true;
-                camaudio.clip = loseclip;
-                mainListener.mute = !soundToggle.isOn;
-                if (!mainListener.mute)
-                {
-                    camaudio.Play();
-                }
-                EndGame(false);
+                camaudio.Play();
             }
-            else
-            {
-                Formula.text = string.Empty;
-                gameResult.text = " No. Keep Trying";
-                gameResult.enabled = true;
-            }
+            EndGame(false);
+        }
+        else
+        {
+            Formula.text = string.Empty;
+            gameResult.text = " No. Keep Trying";
+            gameResult.enabled = true;
         }
     }
 
@@ -470,7 +466,6 @@ public class FormulaSolver : MonoBehaviour
         // supplies that context.
         XPathDocument xdoc = new XPathDocument(new StringReader("<r/>"));
         XPathNavigator nav = xdoc.CreateNavigator();
-        string expressionsave = expression;
         // Each +, - and * is padded with spaces so XPath reads "5-3" as a subtraction instead of
         // one name token.
         expression = new Regex(@"([\+\-\*])").Replace(expression, " ${1} ");  // Secret Sauce!
@@ -478,8 +473,6 @@ public class FormulaSolver : MonoBehaviour
         // gives 3.5, which is later shown rounded as "4".
         expression = expression.Replace("/", " div ").Replace("%", " mod ");
         double res = 0;
-
-        String operatorreplace = new Regex(@"([\+\-\*])").Replace(expressionsave, " ${1} ").Replace("/", " div ").Replace("%", " mod ");
 
         // A formula that ends in an operator, such as "7+", makes XPath throw: it gives 0, which no
         // target is, so bad input counts as a wrong answer.

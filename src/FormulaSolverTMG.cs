@@ -788,38 +788,33 @@ public class FormulaSolverTMG : MonoBehaviour
 			
 			enteredAnswer.text = yourAnswerText +  intotalAnswer.ToString("0");
 			double mytotalAnswer = inmazeAnswer;
-			bool correctAnswer = true;
-			
-			if (correctAnswer == true) 
+				
+			// Both sides are compared as whole numbers rounded by the "0" format, so a result
+			// of 3.5 matches a target of 4.
+			if (intotalAnswer.ToString("0") == mytotalAnswer.ToString("0"))
 			{
-				
-				// Both sides are compared as whole numbers rounded by the "0" format, so a result
-				// of 3.5 matches a target of 4.
-				if (intotalAnswer.ToString("0") == mytotalAnswer.ToString("0"))
-				{
-					gridbuttons[currentbutton].GetComponentInChildren<Text>().text = "O";
-					gridbuttons[currentbutton].image.sprite = osymbol[symbolindex];
-					GridEvaluate(currentbutton);
+				gridbuttons[currentbutton].GetComponentInChildren<Text>().text = "O";
+				gridbuttons[currentbutton].image.sprite = osymbol[symbolindex];
+				GridEvaluate(currentbutton);
 					
-				}
-				else if (currentTime < 0)
-				{
-					gridbuttons[currentbutton].GetComponentInChildren<Text>().text = "X";
-					
-					gridbuttons[currentbutton].image.sprite = xsymbol[symbolindex];
-					GridEvaluate(currentbutton);
-					
-				}
-				else
-				{
-					gridbuttons[currentbutton].GetComponentInChildren<Text>().text = "X";
-					
-					gridbuttons[currentbutton].image.sprite = xsymbol[symbolindex];
-					GridEvaluate(currentbutton);
-					
-				}
-				
 			}
+			else if (currentTime < 0)
+			{
+				gridbuttons[currentbutton].GetComponentInChildren<Text>().text = "X";
+					
+				gridbuttons[currentbutton].image.sprite = xsymbol[symbolindex];
+				GridEvaluate(currentbutton);
+					
+			}
+			else
+			{
+				gridbuttons[currentbutton].GetComponentInChildren<Text>().text = "X";
+					
+				gridbuttons[currentbutton].image.sprite = xsymbol[symbolindex];
+				GridEvaluate(currentbutton);
+					
+			}
+				
 			
 		} 
 		
@@ -1049,7 +1044,6 @@ public class FormulaSolverTMG : MonoBehaviour
 		
 		try
 		{
-			string foo = new System.Text.RegularExpressions.Regex(@"([\+\-\*])").Replace(expression, " ${1} ").Replace("/", " div ").Replace("%", " mod ");
 			// Wrapping the text in number() turns unparseable text into NaN. If Evaluate throws,
 			// the catch leaves total at 0.
 			total = (double)xmlnavigator.Evaluate("number(" + xmlexpression + ")");

@@ -626,23 +626,20 @@ public class FormulaSolverTPRY : MonoBehaviour {
 			
 			enteredAnswer.text = yourAnswerText + result.ToString ("0");
 			double mazeAnswer = inmazeAnswer;
-			bool isXorO = true;
-			if (isXorO) {		
 			// Both values are rounded to whole numbers before comparison, so 7.6 from division
 			// matches a target of 8.
 			if (result.ToString("0") == mazeAnswer.ToString("0")) {
 				gridbuttons [currentbutton].GetComponentInChildren<Text> ().text = "O";
 				gridbuttons[currentbutton].image.sprite = osymbol[symbolindex];
-					GridEvaluate ();
-				} else if (currentTime < 0) {
-					gridbuttons [currentbutton].GetComponentInChildren<Text> ().text = "X";
-					gridbuttons [currentbutton].image.sprite = xysmbol [symbolindex];
-					GridEvaluate ();
-				} else {
-					gridbuttons [currentbutton].GetComponentInChildren<Text>().text = "X";
-					gridbuttons[currentbutton].image.sprite = xysmbol[symbolindex];
-					GridEvaluate();
-				}
+				GridEvaluate ();
+			} else if (currentTime < 0) {
+				gridbuttons [currentbutton].GetComponentInChildren<Text> ().text = "X";
+				gridbuttons [currentbutton].image.sprite = xysmbol [symbolindex];
+				GridEvaluate ();
+			} else {
+				gridbuttons [currentbutton].GetComponentInChildren<Text>().text = "X";
+				gridbuttons[currentbutton].image.sprite = xysmbol[symbolindex];
+				GridEvaluate();
 			}
 
 		}
@@ -848,10 +845,6 @@ public class FormulaSolverTPRY : MonoBehaviour {
 		
 		
 		try {
-			var evalsOK= new Regex(@"([\+\-\*])")
-				.Replace(expression, " ${1} ")
-				.Replace("/", " div ")
-				.Replace("%", " mod ");
 			// A malformed expression throws and gives 0. Division by zero returns Infinity instead
 			// of throwing.
 			evalanswer = (double)xPathNavigator.Evaluate("number("+ testexpression + ")");

@@ -657,30 +657,26 @@ public class FormulaSolverTTT : MonoBehaviour {
         
 	        enteredAnswer.text = yourAnswerText + myanswer.ToString("0");
             double tempinmazeanswer = inmazeAnswer;
-	        bool temp = true;
-	        if (temp)
+	        // Both values are compared as whole-number text, so the result is rounded before
+	        // matching. For example, 7/2 gives 3.5, which shows as "4" and matches a target of
+	        // 4.
+	        if (myanswer.ToString("0") == tempinmazeanswer.ToString("0"))
 	        {
-	            // Both values are compared as whole-number text, so the result is rounded before
-	            // matching. For example, 7/2 gives 3.5, which shows as "4" and matches a target of
-	            // 4.
-	            if (myanswer.ToString("0") == tempinmazeanswer.ToString("0"))
-	            {
-                    gridbuttons[currentbutton].GetComponentInChildren<Text>().text = "O";
-                    gridbuttons[currentbutton].image.sprite = osymbol[symbolindex];
-                    GridEvaluate();
-	            }
-	            else if (currentTime < 0f)
-	            {
-                    gridbuttons[currentbutton].GetComponentInChildren<Text>().text = "X";
-                    gridbuttons[currentbutton].image.sprite = xysmbol[symbolindex];
-                    GridEvaluate();
-                }
-	            else
-	            {
-                    gridbuttons[currentbutton].GetComponentInChildren<Text>().text = "X";
-                    gridbuttons[currentbutton].image.sprite = xysmbol[symbolindex];
-	                GridEvaluate();
-	            }
+                gridbuttons[currentbutton].GetComponentInChildren<Text>().text = "O";
+                gridbuttons[currentbutton].image.sprite = osymbol[symbolindex];
+                GridEvaluate();
+	        }
+	        else if (currentTime < 0f)
+	        {
+                gridbuttons[currentbutton].GetComponentInChildren<Text>().text = "X";
+                gridbuttons[currentbutton].image.sprite = xysmbol[symbolindex];
+                GridEvaluate();
+            }
+	        else
+	        {
+                gridbuttons[currentbutton].GetComponentInChildren<Text>().text = "X";
+                gridbuttons[currentbutton].image.sprite = xysmbol[symbolindex];
+	            GridEvaluate();
 	        }
 	    }
 	}
@@ -934,7 +930,6 @@ public class FormulaSolverTTT : MonoBehaviour {
         lcExpression = lcExpression.Replace("/", " div ").Replace("%", " mod ");
         try
         {
-            string Expresson2 = new System.Text.RegularExpressions.Regex(@"([\+\-\*])").Replace(expression, " ${1} ").Replace("/", " div ").Replace("%", " mod ");
             rl =(double) loNavigator.Evaluate("number(" + lcExpression + ")");
         }
         catch
