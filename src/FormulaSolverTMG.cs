@@ -272,12 +272,12 @@ public class FormulaSolverTMG : MonoBehaviour
             // to get a new target.
             int thebuttonindex = (int.Parse(lastbuttontag.Substring(1, (lastbuttontag.Length - 1)))) - 1;
             Debug.LogWarning(" " + lastbuttontag);
-            GameObject gp  = GameObject.FindGameObjectWithTag(lastbuttontag);
-            Text[] ut = gridbuttons[thebuttonindex].GetComponentsInChildren<Text>();
+            GameObject go  = GameObject.FindGameObjectWithTag(lastbuttontag);
+            Text[] buttext = gridbuttons[thebuttonindex].GetComponentsInChildren<Text>();
             // Child text 0 holds the target or mark, and child text 1 holds the keyboard hint
             // letter.
-            ut[0].text = " ";
-            ut[1].text = " ";
+            buttext[0].text = " ";
+            buttext[1].text = " ";
             gridbuttons[thebuttonindex].interactable = true;
             // No operator is pending, so assignAnswertoButton does not score the formula being
             // replaced.
@@ -297,10 +297,10 @@ public class FormulaSolverTMG : MonoBehaviour
 		// Tags are "G" followed by a 1-based cell number, so "G12" gives index 11.
 		thebutton = (int.Parse(buttontag.Substring(1, (buttontag.Length - 1)))) - 1;
 		
-		GameObject gp  = GameObject.FindGameObjectWithTag(buttontag);
-		if (gp != null)
+		GameObject go  = GameObject.FindGameObjectWithTag(buttontag);
+		if (go != null)
 		{
-			interactable = gp.GetComponent<Button>().interactable;
+			interactable = go.GetComponent<Button>().interactable;
 		}
 		Debug.LogWarning(" " + interactable + " " + thebutton);
 		
@@ -342,10 +342,10 @@ public class FormulaSolverTMG : MonoBehaviour
 			
 			keystouse = string.Empty;
 			lastop = " ";
-			Text[] ut = gridbuttons[thebutton].GetComponentsInChildren<Text>();
-			ut[0].text = " ";
-            ut[1].text = " ";
-            ut[0].text =  inmazeAnswer.ToString("0");
+			Text[] buttext = gridbuttons[thebutton].GetComponentsInChildren<Text>();
+			buttext[0].text = " ";
+            buttext[1].text = " ";
+            buttext[0].text =  inmazeAnswer.ToString("0");
 			Formula.text = string.Empty;
 			showNumericKeypad(keystouse, currentbutton);
 			equals.interactable = true;
@@ -371,11 +371,11 @@ public class FormulaSolverTMG : MonoBehaviour
 
 		for (int i = 0; i <  gridbuttons.Length; i++)
 		{
-			Text[] ut = gridbuttons[i].GetComponentsInChildren<Text>();
-			ut[0].text = " ";
+			Text[] buttext = gridbuttons[i].GetComponentsInChildren<Text>();
+			buttext[0].text = " ";
             // The letter order matches the shortcut keys in Update: Q opens G1, A opens G2, and so
             // on to ":" for G27. The string needs at least as many characters as there are cells.
-            ut[1].text =  answerkey.Substring(i, 1);
+            buttext[1].text =  answerkey.Substring(i, 1);
             gridbuttons[i].interactable = true;
 			gridbuttons[i].image.sprite = blank;
         }
@@ -651,11 +651,11 @@ public class FormulaSolverTMG : MonoBehaviour
 	
 	public void outnumber(string outnum)
 	{
-		GameObject gp  = GameObject.FindGameObjectWithTag(outnum);
+		GameObject go  = GameObject.FindGameObjectWithTag(outnum);
 		bool interactable = false; 
-		if (gp != null)
+		if (go != null)
 		{
-			interactable = gp.GetComponent<Button>().interactable;
+			interactable = go.GetComponent<Button>().interactable;
 		}
 		
 		if (interactable)
@@ -674,45 +674,45 @@ public class FormulaSolverTMG : MonoBehaviour
 	
 	public void outop(string op)
 	{
-		int indx = Formula.text.Length;
+		int len = Formula.text.Length;
 		string lastone;
-		int nmbr = 0;
+		int found = 0;
 		
-		GameObject gp;
+		GameObject go;
 		bool interactable = false; 
 		if (op == "/")
 		{
-			gp  = GameObject.FindGameObjectWithTag("Divide");
-			interactable = gp.GetComponent<Button>().interactable;
+			go  = GameObject.FindGameObjectWithTag("Divide");
+			interactable = go.GetComponent<Button>().interactable;
 		}
 		else
 		{
 			if (op == "*")
 			{
 				// The multiply key is tagged "X", while the formula itself gets "*".
-				gp  = GameObject.FindGameObjectWithTag("X");
+				go  = GameObject.FindGameObjectWithTag("X");
 			}
 			else
 			{
-				gp  = GameObject.FindGameObjectWithTag(op);
+				go  = GameObject.FindGameObjectWithTag(op);
 			}
 			
-			if (gp != null)
+			if (go != null)
 			{
-				interactable = gp.GetComponent<Button>().interactable;
+				interactable = go.GetComponent<Button>().interactable;
 			}
 		}
 		
 		if (interactable)
-			if (indx >0)
+			if (len >0)
 			{
 				if (Formula.text != "Formula")
 				{
 					lastone = Formula.text.Substring((Formula.text.Length - 1),1);
 					// No operator is added right after another operator, or when the formula is
 					// empty or still shows the "Formula" placeholder.
-					nmbr = "*/-+".IndexOf(lastone);
-					if (nmbr == -1)
+					found = "*/-+".IndexOf(lastone);
+					if (found == -1)
 					{
 						// Each operator starts a new line in the display. EvaluateFormula removes
 						// these newlines.
@@ -754,16 +754,16 @@ public class FormulaSolverTMG : MonoBehaviour
 	public string OutTime(float intime)
 	{
 		
-		string fooTime;
+		string displaystring;
 		// Formats seconds as mm:ss. For example 125.7 gives "02:05".
 		int minutes = Mathf.FloorToInt(intime / 60F);
 		int seconds = Mathf.FloorToInt(intime - minutes * 60);
-		fooTime = minutes < 10 ? "0" + minutes : "" + minutes;
-		fooTime = fooTime + ":";
-		fooTime = fooTime + (seconds < 10 ? "0" + seconds : "" + seconds);
+		displaystring = minutes < 10 ? "0" + minutes : "" + minutes;
+		displaystring = displaystring + ":";
+		displaystring = displaystring + (seconds < 10 ? "0" + seconds : "" + seconds);
 		
 		
-		return fooTime;
+		return displaystring;
 	}
 	
 	public void EvaluateFormula()
@@ -787,11 +787,11 @@ public class FormulaSolverTMG : MonoBehaviour
 			double intotalAnswer = Evaluate(final);
 			
 			enteredAnswer.text = yourAnswerText +  intotalAnswer.ToString("0");
-			double mytotalAnswer = inmazeAnswer;
+			double mazeAnswer = inmazeAnswer;
 				
 			// Both sides are compared as whole numbers rounded by the "0" format, so a result
 			// of 3.5 matches a target of 4.
-			if (intotalAnswer.ToString("0") == mytotalAnswer.ToString("0"))
+			if (intotalAnswer.ToString("0") == mazeAnswer.ToString("0"))
 			{
 				gridbuttons[currentbutton].GetComponentInChildren<Text>().text = "O";
 				gridbuttons[currentbutton].image.sprite = osymbol[symbolindex];
@@ -827,7 +827,7 @@ public class FormulaSolverTMG : MonoBehaviour
 	/// </summary>
 	private void GridEvaluate (int currentGrid)
 	{
-		int answersheet = -1;
+		int result = -1;
         retrybutton.SetActive(false);
 		string testthis;
 		
@@ -836,45 +836,45 @@ public class FormulaSolverTMG : MonoBehaviour
 			testthis = gridbuttons[i].GetComponentInChildren<Text>().text;
 			if (testthis != " ")
 			{
-				if (answersheet == -1)
+				if (result == -1)
 				{
 					switch (i)
 					{
 					// The offset pairs below are the only lines the game recognises. Changing the
 					// grid layout means changing these triples.
-					case 0: answersheet = gridEvaluate(i,13,26);
-						if (answersheet == -1) answersheet = gridEvaluate(i,9,18);
-						if (answersheet == -1) answersheet = gridEvaluate(i,10,20);
-						if (answersheet == -1) answersheet = gridEvaluate(i,12,24);
+					case 0: result = gridEvaluate(i,13,26);
+						if (result == -1) result = gridEvaluate(i,9,18);
+						if (result == -1) result = gridEvaluate(i,10,20);
+						if (result == -1) result = gridEvaluate(i,12,24);
 						break;
-					case 1: answersheet = gridEvaluate(i,13,25);
-						if (answersheet == -1) answersheet = gridEvaluate(i,10,19);
+					case 1: result = gridEvaluate(i,13,25);
+						if (result == -1) result = gridEvaluate(i,10,19);
 						break;
-					case 2: answersheet = gridEvaluate(i,14,26);
-						if (answersheet == -1) answersheet = gridEvaluate(i,10,18);
-						if (answersheet == -1) answersheet = gridEvaluate(i,11,20);
-						if (answersheet == -1) answersheet = gridEvaluate(i,13,24);
+					case 2: result = gridEvaluate(i,14,26);
+						if (result == -1) result = gridEvaluate(i,10,18);
+						if (result == -1) result = gridEvaluate(i,11,20);
+						if (result == -1) result = gridEvaluate(i,13,24);
 						break;
-					case 3: answersheet = gridEvaluate(i,12,21);
-						if (answersheet == -1) answersheet = gridEvaluate(i,13,23);
+					case 3: result = gridEvaluate(i,12,21);
+						if (result == -1) result = gridEvaluate(i,13,23);
 						break;
-					case 4: answersheet = gridEvaluate(i,13,22);
+					case 4: result = gridEvaluate(i,13,22);
 						break;
-					case 5: answersheet = gridEvaluate(i,14,23);
-						if (answersheet == -1) answersheet = gridEvaluate(i,13,21);
+					case 5: result = gridEvaluate(i,14,23);
+						if (result == -1) result = gridEvaluate(i,13,21);
 						break;
-					case 6: answersheet = gridEvaluate(i,16,26);
-						if (answersheet == -1) answersheet = gridEvaluate(i,12,18);
-						if (answersheet == -1) answersheet = gridEvaluate(i,13,20);
-						if (answersheet == -1) answersheet = gridEvaluate(i,15,24);
+					case 6: result = gridEvaluate(i,16,26);
+						if (result == -1) result = gridEvaluate(i,12,18);
+						if (result == -1) result = gridEvaluate(i,13,20);
+						if (result == -1) result = gridEvaluate(i,15,24);
 						break;
-					case 7: answersheet = gridEvaluate(i,16,25);
-						if (answersheet == -1) answersheet = gridEvaluate(i,13,19);
+					case 7: result = gridEvaluate(i,16,25);
+						if (result == -1) result = gridEvaluate(i,13,19);
 						break;
-					case 8: answersheet = gridEvaluate(i,17,26);
-						if (answersheet == -1) answersheet = gridEvaluate(i,13,18);
-						if (answersheet == -1) answersheet = gridEvaluate(i,14,20);
-						if (answersheet == -1) answersheet = gridEvaluate(i,16,24);
+					case 8: result = gridEvaluate(i,17,26);
+						if (result == -1) result = gridEvaluate(i,13,18);
+						if (result == -1) result = gridEvaluate(i,14,20);
+						if (result == -1) result = gridEvaluate(i,16,24);
 						break;
 					}
 				}
@@ -882,7 +882,7 @@ public class FormulaSolverTMG : MonoBehaviour
 		}
 		
 		
-		if (answersheet == 0)
+		if (result == 0)
 		{
 			gameResult.text = " You Win";
 			camaudio.clip = winclip;
@@ -901,7 +901,7 @@ public class FormulaSolverTMG : MonoBehaviour
 			EndGame(true);
 			
 		}
-		else if (answersheet == 1)
+		else if (result == 1)
 		{
 			gameResult.text = " You Lose";
 
@@ -1109,17 +1109,17 @@ public class FormulaSolverTMG : MonoBehaviour
 			// The divide key is looked up by the tag "Divide" because "/" is used as the tag name.
 			if (toout == "/")
 			{
-				GameObject gp = GameObject.FindGameObjectWithTag("Divide");
+				GameObject go = GameObject.FindGameObjectWithTag("Divide");
 				
-				gp.GetComponent<Button>().interactable = true;
+				go.GetComponent<Button>().interactable = true;
 				
 			}
 			else
 			{
-				GameObject gp = GameObject.FindGameObjectWithTag(toout);
-				if (gp != null)
+				GameObject go = GameObject.FindGameObjectWithTag(toout);
+				if (go != null)
 				{
-					gp.GetComponent<Button>().interactable = true;
+					go.GetComponent<Button>().interactable = true;
 				}
 				
 			}
