@@ -76,7 +76,7 @@ public class FormulaSolverTPRY : MonoBehaviour {
 	/// <summary>
 	/// Maps a digit string to its value.
 	/// </summary>
-	static Dictionary<string, int> k = new Dictionary<string, int> () {
+	static Dictionary<string, int> digitvalues = new Dictionary<string, int> () {
 
 		{"1", 1},
 		{"2", 2 },
@@ -263,13 +263,13 @@ public class FormulaSolverTPRY : MonoBehaviour {
 			playerPrefdisp ();
 			// Cell tags look like "G12": drop the leading letter and subtract one to get the array
 			// index, so "G12" becomes 11.
-			int test = int.Parse (lastbuttontag.Substring(1,lastbuttontag.Length-1))-1;
+			int btoget = int.Parse (lastbuttontag.Substring(1,lastbuttontag.Length-1))-1;
 			Debug.LogWarning (" " + lastbuttontag);
 			GameObject lastbutton = GameObject.FindGameObjectWithTag (lastbuttontag);
-			Text[] gridbuttontext =	gridbuttons[test].GetComponentsInChildren<Text> ();
+			Text[] gridbuttontext =	gridbuttons[btoget].GetComponentsInChildren<Text> ();
 			gridbuttontext [0].text =" ";
 			gridbuttontext [1].text =" ";
-			gridbuttons [test].interactable = true;
+			gridbuttons [btoget].interactable = true;
 			// No operator is pending, so assignAnswertoButton does not score the formula being
 			// replaced.
 			lastop = " ";
@@ -353,7 +353,7 @@ public class FormulaSolverTPRY : MonoBehaviour {
 			Debug.LogWarning("Play Again set retry button false");
 			retrybutton.SetActive (false);
 			currentbutton = 0;
-			gameResult.enabled = false;;
+			gameResult.enabled = false;
 			camaudio.clip = normalclip;
 			if (!mainListener.mute) {
 				camaudio.Play();
@@ -521,10 +521,10 @@ public class FormulaSolverTPRY : MonoBehaviour {
 	/// enabled.
 	/// </summary>
 	public void outnumber(string outnum) {
-		GameObject k =  GameObject.FindGameObjectWithTag(outnum);
+		GameObject go =  GameObject.FindGameObjectWithTag(outnum);
 		bool isEnabled=false;
-		if (k != null) {
-			isEnabled = k.GetComponent<Button> ().interactable;				
+		if (go != null) {
+			isEnabled = go.GetComponent<Button> ().interactable;				
 		}
 		if (isEnabled) {
 			// "Formula" is the placeholder text. The first digit replaces it instead of being
@@ -541,24 +541,24 @@ public class FormulaSolverTPRY : MonoBehaviour {
 		int	len = Formula.text.Length;
 		string lastchar;
 		int found=0;
-		GameObject k;
+		GameObject go;
 		bool isEnabled=false;
 		// '/' and '*' use the "Divide" and "X" button tags, since their keypad tags differ from
 		// the symbols.
 		if (op == "/") {
-			k =  GameObject.FindGameObjectWithTag("Divide");
-			isEnabled = k.GetComponent<Button> ().interactable;	
+			go =  GameObject.FindGameObjectWithTag("Divide");
+			isEnabled = go.GetComponent<Button> ().interactable;	
 		} 
 		else {
 			if (op=="*") {
-				k =  GameObject.FindGameObjectWithTag("X");
+				go =  GameObject.FindGameObjectWithTag("X");
 			}
 			else {
-				k =  GameObject.FindGameObjectWithTag(op);
+				go =  GameObject.FindGameObjectWithTag(op);
 			}
 		
-			if (k != null) {
-				isEnabled = k.GetComponent<Button> ().interactable;				
+			if (go != null) {
+				isEnabled = go.GetComponent<Button> ().interactable;				
 			}
 		}
 		if (isEnabled) {
@@ -651,7 +651,7 @@ public class FormulaSolverTPRY : MonoBehaviour {
 	private void GridEvaluate() {
 		int bresult;
 		int lastlevel;
-		string val2;
+		string celltext;
 		string keycompare = "polikmjuyhnbgtv";
 		Text[] gridbuttontext;
 		// level with 15 squares
@@ -659,14 +659,14 @@ public class FormulaSolverTPRY : MonoBehaviour {
 		lastlevel = 4;
 		retrybutton.SetActive (false); // retry disable available unit points won
 		for (int i = 0; i < gridbuttons.Length; i++) { 
-			val2 = gridbuttons[i].GetComponentInChildren<Text>().text;
+			celltext = gridbuttons[i].GetComponentInChildren<Text>().text;
 			// Only the first filled cell that sets a result counts. Scanning runs top row first,
 			// so the highest decided row wins.
-			if (val2 != " " && bresult == -1 && bresult == -1) {
+			if (celltext != " " && bresult == -1) {
 				if (i == 0) {
 					Debug.LogWarning (" Level 0 check " + i);
 					// The top cell decides the game: O wins, X loses.
-					if (val2 == "O") {
+					if (celltext == "O") {
 						bresult = 0;
 					}
 					else {
@@ -677,13 +677,13 @@ public class FormulaSolverTPRY : MonoBehaviour {
 					Debug.LogWarning (" Level 1 check " + i);
 					// A failed cell ends the game only when its whole row is filled with misses
 					// (checksquare returns 1). Otherwise the same row stays open.
-					if (val2 != "O") {
+					if (celltext != "O") {
 						bresult = checksquare (1,2);
 						if (bresult != 1) {
 							lastlevel = 1;
 						}
 					}
-					else if (val2 == "O") {
+					else if (celltext == "O") {
 						// One solved cell in a row opens the row above it.
 						bresult = 2;
 						lastlevel = 0;
@@ -691,7 +691,7 @@ public class FormulaSolverTPRY : MonoBehaviour {
 			}
 				if (i==3 || i==4 || i==5 ) {
 					Debug.LogWarning (" Level 2 check " + i);
-					if (val2 != "O") {
+					if (celltext != "O") {
 						bresult = checksquare (3,5);
 						if (bresult != 1) {
 							lastlevel = 2;
@@ -704,7 +704,7 @@ public class FormulaSolverTPRY : MonoBehaviour {
 				}
 				if (i>=6 && i<=9) {
 					Debug.LogWarning (" Level 3 check " + i);
-					if (val2 != "O") {
+					if (celltext != "O") {
 						bresult = checksquare (6,9);
 						if (bresult != 1) {
 							lastlevel = 3;
@@ -717,7 +717,7 @@ public class FormulaSolverTPRY : MonoBehaviour {
 				}
 				if (i>=10) {
 					Debug.LogWarning (" Level 4 check " + i);
-					if (val2 != "O") {
+					if (celltext != "O") {
 						bresult = checksquare (10,14);
 						if (bresult != 1) {
 							lastlevel = 4;
