@@ -496,21 +496,21 @@ public class FormulaSolver : MonoBehaviour
         // the passed-in characters are used as the keys.
         if ((keystouse == string.Empty) || (ApplicationModel.inchallenge))
         {
-            string cks;
-            string cko;
+            string allowedkeys;
+            string allowedops;
             keystouse = string.Empty;
-            cko = defaultoplist;
-            cks = defaultKeysList;
+            allowedops = defaultoplist;
+            allowedkeys = defaultKeysList;
             int randindex;
             string pickchar;
             for (int col = 0; col < numberstoshow; col++)
             {
-                pickchar = cks.Substring(UnityEngine.Random.Range(0, cks.Length), 1);
+                pickchar = allowedkeys.Substring(UnityEngine.Random.Range(0, allowedkeys.Length), 1);
                 keystouse = keystouse + pickchar;
                 // Each picked character is removed from the pool, so a digit or operator appears
                 // at most once. This relies on numberstoshow being no larger than the 10 default
                 // digits.
-                cks = cks.Replace(pickchar, string.Empty);
+                allowedkeys = allowedkeys.Replace(pickchar, string.Empty);
             }
             randindex = Mathf.RoundToInt(UnityEngine.Random.Range(0, operatorstoshow.Length));
             // The operator count is drawn again here and may differ from the value chosen in
@@ -518,9 +518,9 @@ public class FormulaSolver : MonoBehaviour
             opstoshow = int.Parse(operatorstoshow.Substring(randindex, 1));
             for (int randcol = 0; randcol < opstoshow; randcol++)
             {
-                pickchar = cko.Substring(UnityEngine.Random.Range(0, cko.Length), 1);
+                pickchar = allowedops.Substring(UnityEngine.Random.Range(0, allowedops.Length), 1);
                 keystouse = keystouse + pickchar;
-                cko = cko.Replace(pickchar, string.Empty);
+                allowedops = allowedops.Replace(pickchar, string.Empty);
             }
         }
         for (int cnt = 0; cnt < numericopkeys.Length; cnt++)

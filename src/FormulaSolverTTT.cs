@@ -921,8 +921,8 @@ public class FormulaSolverTTT : MonoBehaviour {
     /// </summary>
     public static double Evaluate(string expression)
     {
-        var loDataTable = new XPathDocument(new System.IO.StringReader("<r/>"));
-        var loNavigator = loDataTable.CreateNavigator();
+        var loDocument = new XPathDocument(new System.IO.StringReader("<r/>"));
+        var loNavigator = loDocument.CreateNavigator();
         string lcExpression = expression;
         double rl = 0.0;
         // Prepare some symbols
@@ -941,7 +941,7 @@ public class FormulaSolverTTT : MonoBehaviour {
 
     void showNumericKeypad(string keystouse)
     {
-        string oneone;
+        string onekey;
         string numberkeyslist;
         string opslist;
         int nnums;
@@ -962,15 +962,15 @@ public class FormulaSolverTTT : MonoBehaviour {
             {
                 // Each picked character is removed from the pool, so the drawn keys are distinct.
                 // For example, with nnums 4 and nops 2 you might get "7302+X".
-                oneone = numberkeyslist.Substring(Random.Range(0, numberkeyslist.Length), 1);
-                keystouse = keystouse + oneone;
-                numberkeyslist = numberkeyslist.Replace(oneone, string.Empty);
+                onekey = numberkeyslist.Substring(Random.Range(0, numberkeyslist.Length), 1);
+                keystouse = keystouse + onekey;
+                numberkeyslist = numberkeyslist.Replace(onekey, string.Empty);
             }
             for (int i = 0; i < nops; i++)
             {
-                oneone = opslist.Substring(Random.Range(0, opslist.Length), 1);
-                keystouse = keystouse + oneone;
-                opslist = opslist.Replace(oneone, string.Empty);
+                onekey = opslist.Substring(Random.Range(0, opslist.Length), 1);
+                keystouse = keystouse + onekey;
+                opslist = opslist.Replace(onekey, string.Empty);
             }
         }
         for (int i = 0; i < numericopkeys.Length; i++)
@@ -981,16 +981,16 @@ public class FormulaSolverTTT : MonoBehaviour {
         GameObject go;
         for (int i = 0; i < keystouse.Length; i++)
         {
-            oneone = keystouse.Substring(i, 1);
+            onekey = keystouse.Substring(i, 1);
             // The divide key is looked up by the tag "Divide" rather than "/". The other keys use
             // their own character as their tag.
-            if (oneone == "/")
+            if (onekey == "/")
             {
                 go = GameObject.FindGameObjectWithTag("Divide");
                 go.GetComponent<Button>().interactable = true;
             } else
             {
-                go = GameObject.FindGameObjectWithTag(oneone);
+                go = GameObject.FindGameObjectWithTag(onekey);
                 if (go != null)
                 {
                     go.GetComponent<Button>().interactable = true;

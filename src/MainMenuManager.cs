@@ -548,14 +548,14 @@ public class MainMenuManager : MonoBehaviour {
 	/// </summary>
 	public void checklevelMaxAnswer(int glevel){
 
-		float value1 = PlayerPrefManager2.GetMaxAnswer (playerNum, glevel);
-		if (value1 != wasMaxAnswer) {
+		float storedvalue = PlayerPrefManager2.GetMaxAnswer (playerNum, glevel);
+		if (storedvalue != wasMaxAnswer) {
 			bool valid = false;
 			if(customizeMode != "Start")	valid = deductPoints (glevel, "Max Answer");
 			if (valid) {
 				Debug.LogWarning ("SetMaxAnswer 3");
 				PlayerPrefManager2.SetMaxAnswer((int)(MaxAnswer.value),playerNum,  glevel);
-				wasMaxAnswer = value1;
+				wasMaxAnswer = storedvalue;
 			} else {
 				PlayerPrefManager2.SetMaxAnswer((int)wasMaxAnswer, playerNum, glevel);
 			}
@@ -565,13 +565,13 @@ public class MainMenuManager : MonoBehaviour {
 	}
 	public void checkLevelgameTime(int glevel){
 
-		float value1 = PlayerPrefManager2.GetGameTime (playerNum, glevel);
-		if (value1 != wasgameTime) {
+		float storedvalue = PlayerPrefManager2.GetGameTime (playerNum, glevel);
+		if (storedvalue != wasgameTime) {
 			bool valid = false;
 			if(customizeMode != "Start")	valid = deductPoints (glevel, "Game Time ");
 			if (valid) {
 				PlayerPrefManager2.SetGameTime (GameTime.value, playerNum, glevel);
-				wasgameTime = value1;
+				wasgameTime = storedvalue;
 			} else {
 				PlayerPrefManager2.SetGameTime (wasgameTime, playerNum, glevel);
 			}
